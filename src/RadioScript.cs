@@ -1,0 +1,43 @@
+using System;
+using FMOD.Studio;
+using FMODUnity;
+using UnityEngine;
+using UnityEngine.Serialization;
+using Random = UnityEngine.Random;
+
+/// <summary>
+/// Forwards volume and station to global FMOD Studio parameters.
+/// </summary>
+public class RadioScript : MonoBehaviour
+{
+    private float _currentFrequency;
+    private EventInstance RadioEvent;
+
+    public float Volume
+    {
+        get => _volume;
+        set
+        {
+            // Values are kept in 0..1 before reaching FMOD.
+            _volume = Mathf.Clamp(value, 0,1);
+            RuntimeManager.StudioSystem.setParameterByName("radioVolume", Volume);
+        }
+    }
+
+    public int channels = 6;
+
+    public float CurrentFrequency
+    {
+        get => _currentFrequency;
+        set
+        {
+            _currentFrequency = Mathf.Clamp(value, 0, 1);
+            // Precedence gives (frequency * channels) - 1; with 6 channels 0 maps to -1 and 1 maps
+            // to 5.
+            float VALUE = _currentFrequency * ( float) channels-1;
+            RuntimeManager.StudioSystem.setParameterByName("radioChannelParameter", VALUE);
+        }
+    }
+
+    private float _volume = 0.7f;
+}
