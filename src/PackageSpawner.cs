@@ -46,8 +46,8 @@ public class PackageSpawner : MonoBehaviour
 
     private void SpawnRandomNormalPackage()
     {
-        // Only the first entry is ever used; an empty list throws.
-        var normalPackageSo = normalPackages[0];
+        // Any entry of the list; an empty list throws.
+        var normalPackageSo = normalPackages[Random.Range(0, normalPackages.Count)];
 
         // insideUnitSphere gives a vector of length under 1, so these Euler angles tilt by less
         // than a degree.
@@ -58,5 +58,6 @@ public class PackageSpawner : MonoBehaviour
             new Vector3(normalPackageSo.RandomLength, normalPackageSo.RandomHeight, normalPackageSo.RandomWidth);
         // Color goes on the first child, which Package.IsSameColor reads later.
         randomPackage.transform.GetChild(0).GetComponent<Renderer>().material = normalPackageSo.RandomColor;
+        randomPackage.GetComponent<Rigidbody>().mass = normalPackageSo.RandomWeight;
     }
 }

@@ -32,9 +32,8 @@ public class RadioScript : MonoBehaviour
         set
         {
             _currentFrequency = Mathf.Clamp(value, 0, 1);
-            // Precedence gives (frequency * channels) - 1; with 6 channels 0 maps to -1 and 1 maps
-            // to 5.
-            float VALUE = _currentFrequency * ( float) channels-1;
+            // With 6 channels, 0 maps to channel 0 and 1 maps to channel 5.
+            float VALUE = _currentFrequency * (channels - 1);
             RuntimeManager.StudioSystem.setParameterByName("radioChannelParameter", VALUE);
         }
     }
