@@ -244,9 +244,8 @@ namespace UnityEngine
         {
             foreach (var mine in own.Where(b => !b.collider.isTrigger))
             {
-                foreach (var other in others.Where(b => !b.collider.isTrigger && !own.Contains(b) && Overlap(mine, b)))
+                foreach (var other in others.Where(b => !b.collider.isTrigger && !own.Contains(b) && Collide(mine.collider, b.collider) && Overlap(mine, b)))
                 {
-                    if (!Collide(mine.collider, other.collider)) continue;
                     var shift = Enumerable.Range(0, 3)
                         .SelectMany(i => new[] { (i, other.max[i] - mine.min[i]), (i, other.min[i] - mine.max[i]) })
                         .Where(s => s.i != 1 || s.Item2 > 0).OrderBy(s => MathF.Abs(s.Item2)).First();
@@ -271,13 +270,13 @@ namespace UnityEngine
         {
             var boxes = Boxes();
             var contacts = new Dictionary<(Collider, Collider), Vector3>();
-            foreach (var own in boxes.Where(b => b.body is { isKinematic: false }).GroupBy(b => b.body).ToList())
+            foreach (var group in boxes.Where(b => b.body is { isKinematic: false }).GroupBy(b => b.body).ToList())
             {
-                var body = own.Key;
+                var (body, own) = (group.Key, group.ToList());
                 var before = body.velocity + new Vector3(0, Gravity * Engine.Step, 0);
                 var hits = new List<(Collider, Collider)>();
-                PushOut(body.transform, own.ToList(), boxes);
-                var stopped = Sweep(body.transform, own.ToList(), boxes, before * Engine.Step, hits);
+                PushOut(body.transform, own, boxes);
+                var stopped = Sweep(body.transform, own, boxes, before * Engine.Step, hits);
                 var after = before;
                 for (var axis = 0; axis < 3; axis++)
                 {
