@@ -190,6 +190,7 @@ namespace UnityEngine
                 Send(behaviour, "OnDestroy");
             }
             gameObject.destroyed = true;
+            gameObject.transform.Attach(null);
             Objects.Remove(gameObject);
             Coroutines.RemoveAll(c => c.owner.gameObject == gameObject);
         }
