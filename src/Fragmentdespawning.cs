@@ -19,11 +19,11 @@ public class Fragmentdespawning : MonoBehaviour
 
     private void Update()
     {
-        // InverseLerp clamps to 0..1, so t is 0 at spawn and 1 once timeToDisappear has passed; a
-        // zero duration gives 0 before and 1 at or after startTime.
+        // InverseLerp clamps to 0..1, so t is 0 at spawn and 1 once timeToDisappear has passed; it
+        // gives 0 for a zero duration, so the time itself decides the destroy.
         float t = Mathf.InverseLerp(startTime, startTime + timeToDisappear, Time.time);
 
-        if (t >= 1)
+        if (Time.time >= startTime + timeToDisappear)
         {
             Destroy(gameObject);
             return;

@@ -12,8 +12,8 @@ public class Teleporter : MonoBehaviour
     
     private void OnTriggerEnter(Collider other) 
     {
-        // Every entering collider needs a Rigidbody, or this throws.
-        var rb = other.GetComponent<Rigidbody>();
+        // Every entering collider needs a Rigidbody on itself or a parent, or this throws.
+        var rb = other.attachedRigidbody;
         
         rb.position = exit.position;
         var rotationDifference = Quaternion.FromToRotation(-transform.up, exit.up);

@@ -149,6 +149,9 @@ public class GameTests
         Assert.DoesNotContain("Power", screen);
         Assert.DoesNotContain("held", screen);
         Assert.True(Parcels.Single().transform.position.z > 0.9f);
+        Scenes.Load(1);
+        Play(Grab + "\nset <Mouse>/leftButton 1\nset <Keyboard>/e 1\nset <Keyboard>/e 0\nset <Mouse>/leftButton 0\nwait 10");
+        Assert.Contains("held", Play("set <Keyboard>/e 1\nset <Keyboard>/e 0\nwait 0.5"));
     }
 
     [Fact]
@@ -238,6 +241,7 @@ public class GameTests
         Assert.Equal(1, ends);
         Assert.Contains("x0 | cursor None | ", screen);
         Assert.Contains("Final Score: 0 | Frequency 0.329 [Restart] [Quit]", screen);
+        Assert.Contains("x0 | cursor None | ", Play("set <Keyboard>/escape 1\nset <Keyboard>/escape 0\nset <Keyboard>/escape 1\nset <Keyboard>/escape 0"));
         Assert.Contains("x1 | cursor Locked hidden | Score: 0 | Timer: 4:59", Play("click Restart\nwait 0.5"));
     }
 

@@ -11,6 +11,7 @@ namespace HUD
 
         private PlayerInput _controller;
         private bool _pause;
+        private float _timeScaleBeforePause;
 
         void Awake()
         {
@@ -39,11 +40,15 @@ namespace HUD
         void OnPause()
         {
             _pause = !_pause;
-            Cursor.lockState = _pause ? CursorLockMode.None : CursorLockMode.Locked;
-            Cursor.visible = _pause;
-            // Time scale 0 freezes the countdown and physics while paused; unpausing always
-            // restores normal speed 1.
-            Time.timeScale = _pause ? 0 : 1;
+            if (_pause) _timeScaleBeforePause = Time.timeScale;
+            // Unpausing after the round has ended keeps time stopped and the cursor free for the
+            // restart screen.
+            var timeStopped = _pause || _timeScaleBeforePause == 0;
+            Cursor.lockState = timeStopped ? CursorLockMode.None : CursorLockMode.Locked;
+            Cursor.visible = timeStopped;
+            // Time scale 0 freezes the countdown and physics while paused; unpausing restores the
+            // speed that pausing found.
+            Time.timeScale = _pause ? 0 : _timeScaleBeforePause;
             pauseMenu.SetActive(_pause);
         }
     

@@ -157,6 +157,7 @@ namespace Player
             currentItem.gameObject.layer = LayerMask.NameToLayer("Item");
             MessageBroker.Instance().Send(new ThrowingMessage(0));
             isInHand = false;
+            isChargingThrow = false;
         }
 
         private void OnChargingThrow()

@@ -24,8 +24,7 @@ namespace Player
 
         private void OnEnable()
         {
-            // Handlers are added on every enable and never removed, so each re-enable adds another
-            // copy.
+            // Handlers are added on every enable and removed on disable.
             _playerInput.Enable();
             _playerInput.MenuControlls.MouseClick.started += OnMouseClickStarted;
             _playerInput.MenuControlls.MouseClick.canceled += OnMouseClickCanceled;
@@ -37,6 +36,11 @@ namespace Player
         private void OnDisable()
         {
             _playerInput.Disable();
+            _playerInput.MenuControlls.MouseClick.started -= OnMouseClickStarted;
+            _playerInput.MenuControlls.MouseClick.canceled -= OnMouseClickCanceled;
+
+            _playerInput.MenuControlls.RightMouseClick.started -= OnRightMouseClickStarted;
+            _playerInput.MenuControlls.RightMouseClick.canceled -= OnRightMouseClickCanceled;
         }
 
         private void Awake()

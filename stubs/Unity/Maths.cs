@@ -120,10 +120,10 @@ namespace UnityEngine
         public static float Sqrt(float f) => MathF.Sqrt(f);
 
         /// <summary>
-        /// Where value lies between a and b, clamped to 0..1; with a equal to b, 0 before a and 1 from a on.
+        /// Where value lies between a and b, clamped to 0..1; 0 when a equals b.
         /// </summary>
         public static float InverseLerp(float a, float b, float value) =>
-            a != b ? Clamp01((value - a) / (b - a)) : value >= a ? 1 : 0;
+            a != b ? Clamp01((value - a) / (b - a)) : 0;
     }
 
     /// <summary>
