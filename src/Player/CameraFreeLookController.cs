@@ -16,7 +16,7 @@ namespace Player
             set => PlayerPrefs.SetFloat("SX", value);
         }
 
-        public float sensitivitY
+        public float sensitivityY
         {
             get => PlayerPrefs.GetFloat("SY", 0.1f);
             set => PlayerPrefs.SetFloat("SY", value);
@@ -48,7 +48,7 @@ namespace Player
         
         public void OnChangeYSensitivity(float value)
         {
-            sensitivitY = value;
+            sensitivityY = value;
         }
 
         private void Update()
@@ -59,7 +59,7 @@ namespace Player
             // Skipping zero input keeps rotationY unchanged while idle.
             if (inputManager.LookAroundDirection == Vector2.zero) return;
 
-            rotationY += inputManager.LookAroundDirection.y * sensitivitY;
+            rotationY += inputManager.LookAroundDirection.y * sensitivityY;
             // Pitch stays between minDownDirection and maxUpDirection degrees.
             rotationY = Mathf.Clamp(rotationY, minDownDirection, maxUpDirection);
 
