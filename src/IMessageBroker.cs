@@ -7,5 +7,5 @@ public interface IMessageBroker
 {
     void SubscribeTo<TMessage>(Action<TMessage> callBack);
     void UnSubscribeFrom<TMessage>(Action<TMessage> callBack);
-    void Send<TMessage>(TMessage callback);
+    void Send<TMessage>(TMessage message);
 }

@@ -51,11 +51,11 @@ public class MessageBroker : IMessageBroker
     /// Dispatch is by the static type argument, so a message sent as a base type does not reach
     /// subclass subscribers.
     /// </summary>
-    public void Send<TMessage>(TMessage callback)
+    public void Send<TMessage>(TMessage message)
     {
         if (_subscribers.TryGetValue(typeof(TMessage), out var value))
         {
-            (value as Action<TMessage>)?.Invoke(callback);
+            (value as Action<TMessage>)?.Invoke(message);
         }
     }
 }
