@@ -1,9 +1,6 @@
-using System;
 using FMOD.Studio;
 using FMODUnity;
 using UnityEngine;
-using UnityEngine.Serialization;
-using Random = UnityEngine.Random;
 
 /// <summary>
 /// Forwards volume and station to global FMOD Studio parameters.
@@ -33,8 +30,7 @@ public class RadioScript : MonoBehaviour
         {
             _currentFrequency = Mathf.Clamp(value, 0, 1);
             // With 6 channels, 0 maps to channel 0 and 1 maps to channel 5.
-            float VALUE = _currentFrequency * (channels - 1);
-            RuntimeManager.StudioSystem.setParameterByName("radioChannelParameter", VALUE);
+            RuntimeManager.StudioSystem.setParameterByName("radioChannelParameter", _currentFrequency * (channels - 1));
         }
     }
 

@@ -1,6 +1,6 @@
-// Stand-in for Unity's UI, events, scene manager and serialization attributes (UnityEngine.UI,
-// UnityEngine.Events, UnityEngine.SceneManagement, UnityEngine.Serialization). Draws nothing: the
-// start shows in text what they hold. Written here, not Unity's code.
+// Stand-in for Unity's UI, events and scene manager (UnityEngine.UI, UnityEngine.Events,
+// UnityEngine.SceneManagement). Draws nothing: the start shows in text what they hold.
+// Written here, not Unity's code.
 using System;
 
 namespace UnityEngine.Events
@@ -91,17 +91,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex)
         {
             Engine.SceneToLoad = sceneBuildIndex;
-        }
-    }
-}
-
-namespace UnityEngine.Serialization
-{
-    [AttributeUsage(AttributeTargets.Field)]
-    public class FormerlySerializedAsAttribute : Attribute
-    {
-        public FormerlySerializedAsAttribute(string oldName)
-        {
         }
     }
 }
