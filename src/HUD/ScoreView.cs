@@ -25,7 +25,6 @@ namespace HUD
         {
             // Tallies on its own, so it matches RestartMenu only when both see every message.
             _score += message.score;
-            scoreText.text = "Score: " + _score;
             UpdateScoreText();
         }
 
