@@ -76,7 +76,7 @@ namespace Player
             
             // Pushes loose items along the walk direction every physics step they touch the
             // player.
-            other.gameObject.GetComponent<Rigidbody>().AddForce(moveDirection * (kickForce));
+            other.gameObject.GetComponent<Rigidbody>().AddForce(moveDirection * kickForce);
         }
     }
 }
